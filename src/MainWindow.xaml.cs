@@ -723,7 +723,7 @@ namespace MVF_Detector
             }
             finput1.Close();
 
-            StreamWriter finput2 = new StreamWriter(new FileStream(Directory.GetCurrentDirectory() + @"\lib\timedomain\TDInput.txt", FileMode.Create));
+            StreamWriter finput2 = new StreamWriter(new FileStream(Directory.GetCurrentDirectory() + @"\lib\timedomain\TDInput.txt", FileMode.Append));
             finput2.Close();
         }
         private void PauseButton_Click(object sender, RoutedEventArgs e)
@@ -742,7 +742,7 @@ namespace MVF_Detector
 
         private void StartButton_Click(object sender, RoutedEventArgs e)
         {
-            if (SerialDataAquiringFlag != 1 && SerialDataAquiringFlag != 2)
+            if (SerialDataAquiringFlag != 1 && SerialDataAquiringFlag != 4)
                 SerialAquiringSwitch(1);
         }
 
@@ -858,10 +858,10 @@ namespace MVF_Detector
                 document.Open();
 
                 //标准字体
-                iTextSharp.text.Font blackFont = new Font(Font.FontFamily.TIMES_ROMAN, 12, Font.ITALIC, BaseColor.BLACK);
-                iTextSharp.text.Font blueFont = new Font(Font.FontFamily.COURIER, 12, Font.ITALIC, BaseColor.BLUE);
-                iTextSharp.text.Font bigblackFont = new Font(Font.FontFamily.HELVETICA, 18, Font.ITALIC, BaseColor.BLACK);
-                iTextSharp.text.Font cyanFont = new Font(Font.FontFamily.HELVETICA, 12, Font.ITALIC, BaseColor.CYAN);
+                iTextSharp.text.Font blackFont = new Font(Font.TIMES_ROMAN, 12, Font.ITALIC, BaseColor.Black);
+                iTextSharp.text.Font blueFont = new Font(Font.COURIER, 12, Font.ITALIC, BaseColor.Blue);
+                iTextSharp.text.Font bigblackFont = new Font(Font.HELVETICA, 18, Font.ITALIC, BaseColor.Black);
+                iTextSharp.text.Font cyanFont = new Font(Font.HELVETICA, 12, Font.ITALIC, BaseColor.Cyan);
 
                 //查看空行需要采用编码方式输出；
                 iTextSharp.text.Chunk ChunkOfBlankLine = new Chunk(" " + "\n");
@@ -877,7 +877,7 @@ namespace MVF_Detector
 
                 //添加分割线
                 PdfContentByte cb = writer.DirectContent;
-                cb.SetColorStroke(new CMYKColor(1f, 0f, 0f, 0f));
+                cb.SetColorStroke(new CmykColor(1f, 0f, 0f, 0f));
                 cb.SetLineWidth(2);//线的粗细
                 document.Add(ChunkOfBlankLine);
                 //添加分割线完毕
