@@ -149,6 +149,8 @@ namespace MVF_Detector
 
         private void Draw_Grid(int command)
         {
+            for (int j = 0; j < LabelStorage.Count(); j++)
+                Osc_Canvas.Children.Remove(LabelStorage[j]);
             for (int i = 0; i < (6); i++)          //先画出纵轴的刻度标签
             {
                 Label newOscLabel = new Label
@@ -224,7 +226,7 @@ namespace MVF_Detector
                             if (DataFromFile[i] > dataMaxVal)
                                 dataMaxVal = DataFromFile[i];
                         }
-                        int max_val_adjust = (int)dataMaxVal / 10 * 10;
+                        int max_val_adjust = ((int)dataMaxVal / 10 + 1) * 10;
                         for (int j = 0; j < LabelStorage.Count(); j++)
                             Osc_Canvas.Children.Remove(LabelStorage[j]);
                         #region drawGrid
@@ -429,9 +431,10 @@ namespace MVF_Detector
                 List<string> thisFile = Get_File_Path();
                 if (thisFile[0] == "OK")
                 {
+                    StreamReader finput = null;
                     try
                     {
-                        StreamReader finput = new StreamReader(new FileStream(thisFile[1], FileMode.Open));
+                        finput = new StreamReader(new FileStream(thisFile[1], FileMode.Open));
                         DataFromFile.Clear();
                         while (true)
                         {
@@ -452,6 +455,7 @@ namespace MVF_Detector
                     }
                     catch
                     {
+                        finput?.Close();
                         new Dialog("Some Error Occured During Loading File.");
                     }
                 }
@@ -708,20 +712,24 @@ namespace MVF_Detector
         }
         void DataTransfer()
         {
-            StreamWriter finput1 = new StreamWriter(new FileStream(@"D:\a.bin", FileMode.Create));
-            int recNum = 0;
-            finput1.WriteLine("Name:," + nameArea.Content.ToString());
-            finput1.WriteLine("Gender:," + genderArea.Content.ToString());
-            finput1.WriteLine("Age:," + ageArea.Content.ToString());
-            finput1.WriteLine("Disease:," + diseaseArea.Content.ToString());
-            finput1.WriteLine("Doctor:," + Admin_Area.Content.ToString());
-            finput1.WriteLine("Datetime:," + startTimeStamp.ToString("yyyyMMdd_HHmmss"));
-            foreach (float thisRecord in DataFromFile)
+            try
             {
-                finput1.WriteLine(startTimeStamp.AddMilliseconds(recNum * 20).ToString("yyyy/MM/dd HH:mm:ss:fff") + ',' + (recNum * 20) + ',' + thisRecord);
-                recNum++;
+                StreamWriter finput1 = new StreamWriter(new FileStream(@"D:\a.bin", FileMode.Create));
+                int recNum = 0;
+                finput1.WriteLine("Name:," + nameArea.Content.ToString());
+                finput1.WriteLine("Gender:," + genderArea.Content.ToString());
+                finput1.WriteLine("Age:," + ageArea.Content.ToString());
+                finput1.WriteLine("Disease:," + diseaseArea.Content.ToString());
+                finput1.WriteLine("Doctor:," + Admin_Area.Content.ToString());
+                finput1.WriteLine("Datetime:," + startTimeStamp.ToString("yyyyMMdd_HHmmss"));
+                foreach (float thisRecord in DataFromFile)
+                {
+                    finput1.WriteLine(startTimeStamp.AddMilliseconds(recNum * 20).ToString("yyyy/MM/dd HH:mm:ss:fff") + ',' + (recNum * 20) + ',' + thisRecord);
+                    recNum++;
+                }
+                finput1.Close();
             }
-            finput1.Close();
+            catch { }
 
             StreamWriter finput2 = new StreamWriter(new FileStream(Directory.GetCurrentDirectory() + @"\lib\timedomain\TDInput.txt", FileMode.Append));
             finput2.Close();
@@ -767,11 +775,16 @@ namespace MVF_Detector
             string pathname = Directory.GetCurrentDirectory();
             ProcessStartInfo timedomainStart = new ProcessStartInfo(pathname + @"\lib\timedomain\trigger.bat");
             timedomainStart.WindowStyle = ProcessWindowStyle.Hidden;
-            Process.Start(timedomainStart); //调用trigger.bat文件，执行matlab脚本  
-            Thread.Sleep(5000);
+            File.Delete(pathname + @"\lib\timedomain\TDresult.txt");
+            Process.Start(timedomainStart).WaitForExit(); //调用trigger.bat文件，执行matlab脚本  
 
             //读取分析结果
             FileInfo tRead = new FileInfo(pathname + @"\lib\timedomain\TDresult.txt");
+            if (!tRead.Exists)
+            {
+                new Dialog("Some Error Occured, please check your system configuration.");
+                return;
+            }
             using (StreamReader output = tRead.OpenText())
             {
                 string info;
@@ -994,7 +1007,7 @@ namespace MVF_Detector
                 document.Close();
 
             }
-            PDFFilePath = PdfSfd.FileName.ToString();
+            PDFFilePath = pdfPath;
         }
         public void ExportToPng(string path, System.Windows.Controls.Canvas surface)
         {
