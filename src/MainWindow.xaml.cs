@@ -61,7 +61,7 @@ namespace MVF_Detector
         private double totalHeight;
         private static int already_Drawed_Count = 0;
         private static Thickness canvas_offset = new Thickness(0, 0, 0, 0);
-        private static double nnn = 0;
+        private static double lastDrawnX = 0;
         private DispatcherTimer ShowTimer;
         #endregion
         private void SetSize()
@@ -294,7 +294,7 @@ namespace MVF_Detector
                                 Line thisLine = new Line();
                                 Osc_Canvas_GrandChild.Children.Add(thisLine);
                                 thisLine.X1 = ((double)i / (1500)) * totalWidth;
-                                nnn = thisLine.X1;
+                                lastDrawnX = thisLine.X1;
                                 thisLine.Y1 = totalHeight - DataFromSerial[i] / max_val_adjust * totalHeight;
 
 
@@ -500,9 +500,9 @@ namespace MVF_Detector
                             if (DataFromSerial.Count() % 25 == 0)
                                 FlowNum.Content = string.Format("{0,3:F1}", thisData);
                             Draw_Osc(DataSourse.FromSerialPort);
-                            int second = (DataFromSerial.Count() / 3000) % 60;
-                            int minute = (DataFromSerial.Count() / 50) % 60;
-                            TimeSpanNum.Content = $"{second.ToString().PadLeft(2, '0')}:{minute.ToString().PadLeft(2, '0')}";
+                            int minute = (DataFromSerial.Count() / 3000) % 60;
+                            int second = (DataFromSerial.Count() / 50) % 60;
+                            TimeSpanNum.Content = $"{minute.ToString().PadLeft(2, '0')}:{second.ToString().PadLeft(2, '0')}";
                         }));
                     }
                     else
