@@ -151,7 +151,7 @@ namespace MVF_Detector
         {
             for (int j = 0; j < LabelStorage.Count(); j++)
                 Osc_Canvas.Children.Remove(LabelStorage[j]);
-            for (int i = 0; i < (6); i++)          //先画出纵轴的刻度标签
+            for (int i = 0; i < 6; i++)          //先画出纵轴的刻度标签
             {
                 Label newOscLabel = new Label
                 {
@@ -230,7 +230,7 @@ namespace MVF_Detector
                         for (int j = 0; j < LabelStorage.Count(); j++)
                             Osc_Canvas.Children.Remove(LabelStorage[j]);
                         #region drawGrid
-                        for (int i = 0; i < (6); i++)          //按数据最大值重新画出纵轴的刻度标签
+                        for (int i = 0; i < 6; i++)          //按数据最大值重新画出纵轴的刻度标签
                         {
                             Label newOscLabel = new Label
                             {
@@ -286,19 +286,18 @@ namespace MVF_Detector
                     {
                         if (already_Drawed_Count < DataFromSerial.Count()) //  画到现在的数据量比内存中已经记录的数据点要少，那么画线
                         {
-                            int totalDataPoints = DataFromSerial.Count() - already_Drawed_Count;
                             float max_val_adjust = 100;
                             int i = already_Drawed_Count;
                             for (; i < DataFromSerial.Count()-1; i++)
                             {
                                 Line thisLine = new Line();
                                 Osc_Canvas_GrandChild.Children.Add(thisLine);
-                                thisLine.X1 = ((double)i / (1500)) * totalWidth;
+                                thisLine.X1 = ((double)i / 1500) * totalWidth;
                                 lastDrawnX = thisLine.X1;
                                 thisLine.Y1 = totalHeight - DataFromSerial[i] / max_val_adjust * totalHeight;
 
 
-                                thisLine.X2 = ((double)(1 + i) / (1500)) * totalWidth;
+                                thisLine.X2 = ((double)(1 + i) / 1500) * totalWidth;
                                 thisLine.Y2 = totalHeight - DataFromSerial[i + 1] / max_val_adjust * totalHeight;
                                 thisLine.Stroke = Brushes.Pink;
                                 thisLine.StrokeThickness = 1.5;
@@ -323,7 +322,7 @@ namespace MVF_Detector
             {
                 Filter = "逗号分隔符文件|*.csv"
             };
-            var result = openFileDlg.ShowDialog();
+            openFileDlg.ShowDialog();
             string statement = openFileDlg.FileName.Length > 2 ? "OK" : "NOT";
             List<string> thisPath = new List<string> { };
             thisPath.Add(statement);
@@ -413,7 +412,7 @@ namespace MVF_Detector
             {
                 Vector vector = pointControl.Update(e.GetPosition(this));
                 Left += vector.X;
-                Top += vector.Y; ;
+                Top += vector.Y;
             }
             else
             {
@@ -523,7 +522,7 @@ namespace MVF_Detector
 
         private static List<int> SerialFrameParser(byte[] v)
         {
-            int check_speed = (int)v[0];
+            int check_speed = v[0];
             int measure_data = (v[1] << 8) + v[2];
             int network_data = (v[3] << 8) + v[4];
             int check_sum = (v[5] << 8) + v[6];
@@ -587,10 +586,10 @@ namespace MVF_Detector
                         {
                             break;
                         }
-                        if (thisByte == (byte)'P')
+                        if (thisByte == 'P')
                             offset = 0;
                     }
-                    int check_speed = (int)courierBag[0];
+                    int check_speed = courierBag[0];
                     int measure_data = (courierBag[1] << 8) + courierBag[2];
                     int network_data = (courierBag[3] << 8) + courierBag[4];
                     int check_sum = (courierBag[5] << 8) + courierBag[6];
@@ -985,8 +984,6 @@ namespace MVF_Detector
                 document.Add(new Paragraph("Advice：", cyanFont));
 
                 document.Add(new Paragraph(zhengchangnot, blackFont));
-
-                Paragraph tm = new iTextSharp.text.Paragraph();
 
                 document.Add(ChunkOfBlankLine);
                 document.Add(ChunkOfBlankLine);
