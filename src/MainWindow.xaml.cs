@@ -918,17 +918,17 @@ namespace MVF_Detector
                 if (F2 < 2.2) { whichL = "     +"; }
                 document.Add(new Paragraph("F1=Qp1/Qr             " + Convert.ToString(F1) + which, blackFont));
                 document.Add(new Paragraph("F2=Qh/Qr               " + Convert.ToString(F2) + whichL, blackFont));
-                string zhengchang = "";
-                string zhengchangnot = "";
+                string condition = "";
+                string advice = "";
                 if (F1 > 2.6 || F1 == 2.6)
                 {
-                    zhengchang = "normal"; zhengchangnot = "Please keep your microvascular circulation function checked periodically.";
+                    condition = "normal"; advice = "Please keep your microvascular circulation function checked periodically.";
                 }
                 if (F1 < 2.6)
                 {
-                    zhengchang = "poor"; zhengchangnot = "Please go to the hospital and make a further check.";
+                    condition = "poor"; advice = "Please go to the hospital and make a further check.";
                 }
-                document.Add(new Paragraph("Microvascular Circulation Function is in " + zhengchang + " condition.", blackFont));
+                document.Add(new Paragraph("Microvascular Circulation Function is in " + condition + " condition.", blackFont));
                 
                 document.Add(ChunkOfBlankLine);
                 document.Add(new Paragraph("Graph：", cyanFont));
@@ -983,7 +983,7 @@ namespace MVF_Detector
 
                 document.Add(new Paragraph("Advice：", cyanFont));
 
-                document.Add(new Paragraph(zhengchangnot, blackFont));
+                document.Add(new Paragraph(advice, blackFont));
 
                 document.Add(ChunkOfBlankLine);
                 document.Add(ChunkOfBlankLine);
@@ -991,8 +991,8 @@ namespace MVF_Detector
                 //添加空白行以方便对准打印机
 
 
-                string data1 = System.DateTime.Now.ToString("yyyy/MM/dd");
-                Phrase phrase = new iTextSharp.text.Phrase("Report Date:" + data1 + "                      ", blueFont);
+                string reportDate = System.DateTime.Now.ToString("yyyy/MM/dd");
+                Phrase phrase = new iTextSharp.text.Phrase("Report Date:" + reportDate + "                      ", blueFont);
                 Phrase phrase2 = new iTextSharp.text.Phrase("Examinant:" + id, blueFont);
 
                 Paragraph p_doc = new Paragraph();
